@@ -161,19 +161,15 @@ namespace renzokueng
          };
 
 
-                resList = cam.AvailableResolutions;
+                // Only resolutions up to 2048 wide and under 2048 high are kept and listed, so
+                // listBox1 indexes and resList indexes map one to one.
+                resList = cam.AvailableResolutions.Where(r => r.Width <= 2048 && r.Height < 2048).ToList();
 
 
                 int resCount = resList.Count();
 
                 for (int i = 0; i < resCount; ++i)
                 {
-                    // Only resolutions up to 2048 wide and under 2048 high are listed. This means
-                    // listBox1 indexes can differ from resList indexes, while
-                    // listBox1_SelectionChanged maps them one to one.
-                    if (resList.ElementAt(i).Width <= 2048 && resList.ElementAt(i).Height < 2048)
-                    {
-
                     ListBoxItem li = new ListBoxItem();
                     li.FontSize = 36;
                     li.FontFamily = new System.Windows.Media.FontFamily("Times New Roman");
@@ -195,8 +191,6 @@ namespace renzokueng
 
 
                     listBox1.Items.Add(li);
-
-                    }
                 }
 
                 // Saved settings are applied only after the list has been filled, because setting

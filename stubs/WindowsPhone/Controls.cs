@@ -205,12 +205,13 @@ namespace Microsoft.Phone.Controls
             page.OnNavigatedTo(new NavigationEventArgs(page, source));
         }
 
-        // The app is left: the page on screen is told, as the phone does.
+        // The app is left: the page on screen is told, as the phone does, and nothing queued runs after.
         internal void Close()
         {
             var page = Content as PhoneApplicationPage;
             Content = null;
             page?.OnNavigatedFrom(new NavigationEventArgs(null, null));
+            Dispatcher.Clear();
         }
     }
 }

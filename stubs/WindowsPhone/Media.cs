@@ -200,7 +200,7 @@ namespace System.Windows.Media.Imaging
             var image = (Image)element;
             var matrix = transform.Matrix;
             var bounds = matrix.MapRect(new SKRect(0, 0, (float)image.Width, (float)image.Height));
-            int width = (int)Math.Ceiling(bounds.Right), height = (int)Math.Ceiling(bounds.Bottom);
+            int width = (int)Math.Ceiling(Math.Round(bounds.Right, 3)), height = (int)Math.Ceiling(Math.Round(bounds.Bottom, 3));
             if (width <= 0 || height <= 0)
             {
                 throw new ArgumentException("The element has no size to draw.");

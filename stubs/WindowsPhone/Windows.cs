@@ -128,6 +128,12 @@ namespace System.Windows.Threading
 
         public void BeginInvoke(Action a) => queue.Enqueue(a);
 
+        internal void Clear()
+        {
+            queue.Clear();
+            timers.Clear();
+        }
+
         // The phone's UI thread: runs queued work, then each timer as it falls due, until nothing is left.
         internal void Run()
         {
