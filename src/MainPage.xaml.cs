@@ -137,7 +137,9 @@ namespace renzokueng
             IsolatedStorageSettings.ApplicationSettings["FlashMode"] = sentakuicon.ToString();
             IsolatedStorageSettings.ApplicationSettings["kaizoudo"] = kaizoudo.ToString();
             IsolatedStorageSettings.ApplicationSettings["maisuu"] = maisuu.ToString();
-            // The slider value is saved rather than speed, so any change the user made is kept.
+            // speed takes the slider value, so any change the user made is kept for the next visit
+            // and saved for the next start.
+            speed = slider1.Value;
             IsolatedStorageSettings.ApplicationSettings["speed"] = slider1.Value.ToString();
         }
 
