@@ -97,18 +97,12 @@ namespace System.Windows.Controls
     public class TextBlock : FrameworkElement
     {
         public string Text { get; set; }
-        public double FontSize { get; set; }
     }
 }
 
 namespace System.Windows.Navigation
 {
-    public class NavigationEventArgs : EventArgs
-    {
-        public NavigationEventArgs(object content, Uri uri) { Content = content; Uri = uri; }
-        public object Content { get; }
-        public Uri Uri { get; }
-    }
+    public class NavigationEventArgs : EventArgs { }
 
     public class NavigationService
     {
@@ -126,10 +120,10 @@ namespace System.Windows.Navigation
             page.NavigationService = this;
             if (frame.Content is Microsoft.Phone.Controls.PhoneApplicationPage left)
             {
-                left.OnNavigatedFrom(new NavigationEventArgs(page, source));
+                left.OnNavigatedFrom(new NavigationEventArgs());
                 backStack.Push(left);
             }
-            frame.Show(page, source);
+            frame.Show(page);
             return true;
         }
 
@@ -142,8 +136,8 @@ namespace System.Windows.Navigation
                 return;
             }
             var page = backStack.Pop();
-            ((Microsoft.Phone.Controls.PhoneApplicationPage)frame.Content).OnNavigatedFrom(new NavigationEventArgs(page, null));
-            frame.Show(page, null);
+            ((Microsoft.Phone.Controls.PhoneApplicationPage)frame.Content).OnNavigatedFrom(new NavigationEventArgs());
+            frame.Show(page);
         }
     }
 }
@@ -199,10 +193,10 @@ namespace Microsoft.Phone.Controls
 
         public bool Navigate(Uri source) => service.Navigate(source);
 
-        internal void Show(PhoneApplicationPage page, Uri source)
+        internal void Show(PhoneApplicationPage page)
         {
             Content = page;
-            page.OnNavigatedTo(new NavigationEventArgs(page, source));
+            page.OnNavigatedTo(new NavigationEventArgs());
         }
 
         // The app is left: the page on screen is told, as the phone does, and nothing queued runs after.
@@ -210,7 +204,7 @@ namespace Microsoft.Phone.Controls
         {
             var page = Content as PhoneApplicationPage;
             Content = null;
-            page?.OnNavigatedFrom(new NavigationEventArgs(null, null));
+            page?.OnNavigatedFrom(new NavigationEventArgs());
             Dispatcher.Clear();
         }
     }

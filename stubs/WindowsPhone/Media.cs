@@ -21,14 +21,12 @@ namespace System.Windows.Media
     public static class Colors
     {
         public static Color Transparent => Color.FromArgb(0, 255, 255, 255);
-        public static Color Black => Color.FromArgb(255, 0, 0, 0);
         public static Color White => Color.FromArgb(255, 255, 255, 255);
     }
 
     public class FontFamily
     {
-        public FontFamily(string familyName) { Source = familyName; }
-        public string Source { get; }
+        public FontFamily(string familyName) { }
     }
 
     public class Brush

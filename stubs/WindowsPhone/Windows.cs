@@ -35,7 +35,6 @@ namespace System.Windows
     {
         public Thickness(double left, double top, double right, double bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
         public double Left, Top, Right, Bottom;
-        public override string ToString() => Left + "," + Top + "," + Right + "," + Bottom;
     }
 
     public class Application
