@@ -56,11 +56,7 @@ namespace PhoneHost
 
         public static void Run() => Deployment.Current.Dispatcher.Run();
 
-        public static void Close()
-        {
-            Frame.Close();
-            Run();
-        }
+        public static void Close() => Frame.Close();
 
         public static void Gesture(string line)
         {
