@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using SkiaSharp;
@@ -37,6 +38,7 @@ namespace Microsoft.Devices
         internal static string Scene = Path.Combine(AppContext.BaseDirectory, "scene.png");
         static readonly CameraOperationCompletedEventArgs done = new CameraOperationCompletedEventArgs(true);
         bool initialized;
+        WriteableBitmap scene;
 
         public event EventHandler<CameraOperationCompletedEventArgs> Initialized;
         public event EventHandler<CameraOperationCompletedEventArgs> CaptureCompleted;
@@ -86,22 +88,24 @@ namespace Microsoft.Devices
 
         public void GetPreviewBufferArgb32(int[] pixelData)
         {
-            var frame = new WriteableBitmap(0, 0);
             using (var shot = See(PreviewResolution))
             {
-                frame.FromSkia(shot);
+                Marshal.Copy(shot.GetPixels(), pixelData, 0, pixelData.Length);
             }
-            frame.Pixels.CopyTo(pixelData, 0);
         }
 
         public void Dispose() => initialized = false;
 
-        static SKBitmap See(Size size)
+        // The scene is read once a camera, not again for each shot or preview frame.
+        SKBitmap See(Size size)
         {
-            var scene = new WriteableBitmap(0, 0);
-            using (var file = File.OpenRead(Scene))
+            if (scene == null)
             {
-                scene.SetSource(file);
+                scene = new WriteableBitmap(0, 0);
+                using (var file = File.OpenRead(Scene))
+                {
+                    scene.SetSource(file);
+                }
             }
             return scene.Scaled(size.Width, size.Height);
         }
