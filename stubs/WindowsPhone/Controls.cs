@@ -120,7 +120,6 @@ namespace System.Windows.Navigation
             page.NavigationService = this;
             if (frame.Content is Microsoft.Phone.Controls.PhoneApplicationPage left)
             {
-                left.OnNavigatedFrom(new NavigationEventArgs());
                 backStack.Push(left);
             }
             frame.Show(page);
@@ -135,9 +134,7 @@ namespace System.Windows.Navigation
                 frame.Close();
                 return;
             }
-            var page = backStack.Pop();
-            ((Microsoft.Phone.Controls.PhoneApplicationPage)frame.Content).OnNavigatedFrom(new NavigationEventArgs());
-            frame.Show(page);
+            frame.Show(backStack.Pop());
         }
     }
 }
@@ -193,18 +190,18 @@ namespace Microsoft.Phone.Controls
 
         public bool Navigate(Uri source) => service.Navigate(source);
 
+        // The page on screen is left before the next one, if any, is shown.
         internal void Show(PhoneApplicationPage page)
         {
+            (Content as PhoneApplicationPage)?.OnNavigatedFrom(new NavigationEventArgs());
             Content = page;
-            page.OnNavigatedTo(new NavigationEventArgs());
+            page?.OnNavigatedTo(new NavigationEventArgs());
         }
 
         // The app is left: the page on screen is told, as the phone does, and nothing queued runs after.
         internal void Close()
         {
-            var page = Content as PhoneApplicationPage;
-            Content = null;
-            page?.OnNavigatedFrom(new NavigationEventArgs());
+            Show(null);
             Dispatcher.Clear();
         }
     }
