@@ -38,7 +38,7 @@ namespace Microsoft.Devices
         internal static string Scene = Path.Combine(AppContext.BaseDirectory, "scene.png");
         static readonly CameraOperationCompletedEventArgs done = new CameraOperationCompletedEventArgs(true);
         bool initialized;
-        WriteableBitmap scene;
+        BitmapSource scene;
 
         public event EventHandler<CameraOperationCompletedEventArgs> Initialized;
         public event EventHandler<CameraOperationCompletedEventArgs> CaptureCompleted;
@@ -101,7 +101,7 @@ namespace Microsoft.Devices
         {
             if (scene == null)
             {
-                scene = new WriteableBitmap(0, 0);
+                scene = new BitmapSource();
                 using (var file = File.OpenRead(Scene))
                 {
                     scene.SetSource(file);

@@ -132,8 +132,8 @@ namespace System.Windows.Media.Imaging
     public class BitmapSource : ImageSource
     {
         internal int[] pixels = new int[0];
-        public int PixelWidth { get; private set; }
-        public int PixelHeight { get; private set; }
+        public int PixelWidth { get; internal set; }
+        public int PixelHeight { get; internal set; }
 
         public void SetSource(Stream streamSource)
         {
@@ -185,10 +185,9 @@ namespace System.Windows.Media.Imaging
     {
         public WriteableBitmap(int pixelWidth, int pixelHeight)
         {
-            using (var bitmap = new SKBitmap(pixelWidth, pixelHeight, SKColorType.Bgra8888, SKAlphaType.Premul))
-            {
-                FromSkia(bitmap);
-            }
+            PixelWidth = pixelWidth;
+            PixelHeight = pixelHeight;
+            pixels = new int[pixelWidth * pixelHeight];
         }
 
         // Draws the Image's source through the transform, into a bitmap as large as the
