@@ -620,11 +620,11 @@ namespace renzokueng
                     backbutton = false;
                     myStoryboard2.Begin();
                 }
-                else
+                else if (preint != -1)
                 {
                     previewshoot = true;
                     // Preview shooting uses the first 4:3 resolution found in camera_Initialized.
-                    // preint must not be -1 here, yet this handler does not check it.
+                    // Without one preint stays -1 and a hold, like a tap, takes nothing.
                     cam.Resolution = resList.ElementAt(preint);
 
                     hozonmaisu = capmaisuu = maisuu + 1;

@@ -1,5 +1,7 @@
 using System.IO;
+using System.Windows;
 using System.Windows.Media.Imaging;
+using Microsoft.Devices;
 using PhoneHost;
 using Xunit;
 
@@ -76,6 +78,25 @@ namespace renzokueng.Tests
             StartForBurst("hold grid1 240 320");
 
             AssertBurst("480x640 BRYG");
+        }
+
+        [Fact]
+        public void HoldDoesNothingOnACameraWithNo4To3Resolution()
+        {
+            var resolutions = PhotoCamera.Resolutions;
+            PhotoCamera.Resolutions = new[] { new Size(1280, 720) };
+            try
+            {
+                Program.Start();
+                Do("hold grid1 240 320");
+            }
+            finally
+            {
+                PhotoCamera.Resolutions = resolutions;
+            }
+
+            Assert.IsType<MainPage>(Program.Page);
+            Assert.Empty(store.GetFileNames("TempJPEG*"));
         }
 
         [Fact]

@@ -47,11 +47,14 @@ namespace Microsoft.Devices
 
         public double Orientation => 90;
 
-        public IEnumerable<Size> AvailableResolutions { get; } = new[]
+        // The resolutions this phone's camera lists; a test may give it another phone's.
+        internal static Size[] Resolutions =
         {
             new Size(3264, 2448), new Size(2592, 1944), new Size(2048, 1536), new Size(1600, 1200),
             new Size(1280, 960), new Size(1280, 720), new Size(640, 480)
         };
+
+        public IEnumerable<Size> AvailableResolutions => Resolutions;
 
         public Size Resolution { get; set; } = new Size(3264, 2448);
         public Size PreviewResolution => new Size(640, 640 * Resolution.Height / Resolution.Width);
