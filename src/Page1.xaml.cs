@@ -26,6 +26,13 @@ namespace renzokueng
         protected override void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e)
         {
 
+            // Coming back to this same page, as after another app was opened, keeps the shot
+            // shown and which shots were saved.
+            if (savephoto != null)
+            {
+                base.OnNavigatedTo(e);
+                return;
+            }
 
 
 

@@ -82,6 +82,19 @@ namespace renzokueng.Tests
         }
 
         [Fact]
+        public void ComingBackFromAnotherAppKeepsTheShotShownAndWhatWasSaved()
+        {
+            Burst();
+
+            Do("button save", "switch");
+            Assert.Equal("2:2", Shown);
+
+            Do("button save all");
+            Assert.Equal(3, Directory.GetFiles(roll).Length);
+            AssertBackOnMainPage();
+        }
+
+        [Fact]
         public void SaveAllStoresEachUnsavedShotOnce()
         {
             Burst();

@@ -84,6 +84,12 @@ namespace PhoneHost
                 case "back":
                     Page.BackKey();
                     break;
+                case "switch":
+                    // The user goes to another app and comes back: the page is left and shown again.
+                    var page = Page;
+                    Frame.Show(null);
+                    Frame.Show(page);
+                    break;
                 case "turn":
                     Page.Turn(Enum.Parse<PageOrientation>(words[1]));
                     break;
