@@ -166,9 +166,9 @@ namespace renzokueng
             int first = selectind;
             IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication();
              IsolatedStorageFileStream fileStream = isolatedStorage.OpenFile("TempJPEG" + (maisuu - selectind).ToString(),FileMode.Open,FileAccess.Read);
-            MediaLibrary isolatedStorage2 = new MediaLibrary();
+            MediaLibrary mediaLibrary = new MediaLibrary();
             // The name only carries the date, so shots saved on the same day share a name.
-            isolatedStorage2.SavePictureToCameraRoll(clicktime.Year.ToString() + "_" + clicktime.Month.ToString() + "_" + clicktime.Day.ToString() + ".jpg", fileStream);
+            mediaLibrary.SavePictureToCameraRoll(clicktime.Year.ToString() + "_" + clicktime.Month.ToString() + "_" + clicktime.Day.ToString() + ".jpg", fileStream);
             fileStream.Close();
             // Moves to the next unsaved shot; if none is left, the page leaves instead of showing
             // a saved shot.
@@ -217,14 +217,14 @@ namespace renzokueng
                 IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication();
                 
                 IsolatedStorageFileStream fileStream;
-                MediaLibrary isolatedStorage2 = new MediaLibrary();
+                MediaLibrary mediaLibrary = new MediaLibrary();
                 for (int i = 0; i <= maisuu; i++)
                 {
                     // Shots saved one by one are skipped, so each is written to the camera roll
                     // only once.
                     if (savephoto[i]) continue;
                     fileStream = isolatedStorage.OpenFile("TempJPEG" + (maisuu - i).ToString(), FileMode.Open, FileAccess.Read);
-                    isolatedStorage2.SavePictureToCameraRoll(clicktime.Year.ToString() + "_" + clicktime.Month.ToString() + "_" + clicktime.Day.ToString() + ".jpg", fileStream);
+                    mediaLibrary.SavePictureToCameraRoll(clicktime.Year.ToString() + "_" + clicktime.Month.ToString() + "_" + clicktime.Day.ToString() + ".jpg", fileStream);
                     fileStream.Close();
                 }
                 MessageBox.Show("All the photographs were saved. \nIt returns to a front page.");
