@@ -187,10 +187,9 @@ namespace renzokueng
                 
             } while (savephoto[selectind]);
 
-                IsolatedStorageFile isolatedStorage3 = IsolatedStorageFile.GetUserStoreForApplication();
                 textBlock1.Text = (selectind + 1).ToString();
                 WriteableBitmap bitmap = new WriteableBitmap(0, 0);
-                using (IsolatedStorageFileStream fileStream2 = isolatedStorage3.OpenFile("TempJPEG" + (maisuu - selectind).ToString(),
+                using (IsolatedStorageFileStream fileStream2 = isolatedStorage.OpenFile("TempJPEG" + (maisuu - selectind).ToString(),
                                                                           FileMode.Open,
                                                                           FileAccess.Read))
                 {
