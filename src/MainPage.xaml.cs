@@ -664,7 +664,7 @@ namespace renzokueng
                  // m is the preview aspect ratio. The viewfinder is fit into a 480 by 728 area.
                  // For example, m = 4/3 gives 640 tall and 480 wide, while m = 16/9 would need
                  // 853, so the height is capped at 728 and the width becomes 409.5.
-                 double m = (cam.PreviewResolution.Width / cam.PreviewResolution.Height) * 1.0;
+                 double m = cam.PreviewResolution.Width / cam.PreviewResolution.Height;
 
                 if (m * 480 > 728)
                 {
